@@ -255,7 +255,7 @@ namespace COM_update
                     // Maximum.
                     progressBar1.Maximum = (Convert.ToInt32(fileInfo.Length) / (1024 * 10));
 
-                    FileStream fs_1 = new FileStream(filename, FileMode.Open, FileAccess.ReadWrite);
+                    FileStream fs_1 = new FileStream(filename, FileMode.Open, FileAccess.Read);
                     BinaryReader br_1 = new BinaryReader(fs_1);
                     i = (int)fs_1.Length;
                     read_buff = br_1.ReadBytes(i);
@@ -353,6 +353,7 @@ namespace COM_update
                     pop_text = rm1.GetString("displayPop-up_prompt_text_ConnectFail");
 
                     MessageBox.Show(pop_text, pop_title1);
+                    return;
                 }
                 ReceiveData = creat_data_frame(0x0002);//准备开始升级
                 serialPort1.Write(ReceiveData, 0, 10);
@@ -361,7 +362,7 @@ namespace COM_update
                 Delay(200);
 
                 //循环发送升级数据
-                FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
+                using FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
                 BinaryReader br = new BinaryReader(fs);
                 i = (int)fs.Length;
                 // Splits the image into 10240-byte frames plus a remainder, e.g. 25,000 bytes →
@@ -398,6 +399,7 @@ namespace COM_update
                     UInt16 crc = crc16(send, (8 + j));//crc校验
                     send[8 + j] = (byte)(crc >> 8);
                     send[9 + j] = (byte)(crc);
+                    MBD_rec_frame_success_flag = 0;
                     serialPort1.Write(send, 0, (10 + j));
 
                     int break_flag = 0;
@@ -408,7 +410,7 @@ namespace COM_update
                     {
                         for (int j4 = 0; j4 < 5; j4++)
                         {
-                            if (MBD_rec_frame_success_flag == 0)
+                            if (MBD_rec_frame_success_flag == 1)
                             {
                                 break_flag = 1;
                             }
@@ -467,6 +469,7 @@ namespace COM_update
                 UInt16 crc2 = crc16(ReceiveData2, 12);//crc校验
                 ReceiveData2[12] = (byte)(crc2 >> 8);
                 ReceiveData2[13] = (byte)(crc2);
+                MBD_CRC_right_flag = 0;
                 serialPort1.Write(ReceiveData2, 0, 14);
 
                 br.Close();
@@ -540,10 +543,14 @@ namespace COM_update
                 // DataReceived fires on a worker thread. BeginInvoke moves reading and parsing
                 // onto the UI thread, so buffer, ReceiveByte and the flags are only touched there.
                 // A later callback may find 0 bytes because an earlier one already drained the
-                // port.
+                // port, or find the port closed since it was queued.
                 this.BeginInvoke(new EventHandler(delegate
                 {
                     // 读取数据
+                    if (false == serialPort1.IsOpen)
+                    {
+                        return;
+                    }
                     int length = serialPort1.BytesToRead;
                     byte[] buf = new byte[length];
                     serialPort1.Read(buf, 0, length);

@@ -187,6 +187,27 @@ public class Form1Tests : IDisposable
     }
 
     [Fact]
+    public void Update_StopsWhereTheBoardDoesNotAnswer_AndLetsGoOfTheFile()
+    {
+        OpenPort();
+        File.WriteAllBytes(image, new byte[15000]);
+        Click("download_button", image);
+        try
+        {
+            Environment.SetEnvironmentVariable("BOARD_IGNORES", "0004");
+            Assert.Equal(new[] { "提示: 连接失败" }, Click("update_button"));
+
+            Environment.SetEnvironmentVariable("BOARD_IGNORES", "0009");
+            Assert.Equal(new[] { "提示: 发送固件失败" }, Click("update_button"));
+            new FileStream(image, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("BOARD_IGNORES", null);
+        }
+    }
+
+    [Fact]
     public void Update_OfAFileGoneSinceLoading_AsksToLoadItAgain()
     {
         OpenPort();
