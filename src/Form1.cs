@@ -95,8 +95,8 @@ namespace COM_update
 
             // The board's 0x0108 reply fills textBox2. The two delays give about 800 ms for it to
             // be parsed.
-            byte[] ReceiveData = creat_data_frame(0x0003);
-            serialPort1.Write(ReceiveData, 0, 10);
+            byte[] SendData = creat_data_frame(0x0003);
+            serialPort1.Write(SendData, 0, 10);
 
             Delay(400);
             Delay(400);
@@ -141,8 +141,8 @@ namespace COM_update
 
                     this.progressBar1.Value = 0;
 
-                    byte[] ReceiveData = creat_data_frame(0x0006);
-                    serialPort1.Write(ReceiveData, 0, 10);
+                    byte[] SendData = creat_data_frame(0x0006);
+                    serialPort1.Write(SendData, 0, 10);
                     Delay(300);
                     // Waits at most 27 × 10 ms for boot_state to become 1. It is cleared on
                     // success so the next wait starts from 0.
@@ -160,8 +160,8 @@ namespace COM_update
                     }
                     Delay(300);
 
-                    ReceiveData = creat_data_frame(0x0001);
-                    serialPort1.Write(ReceiveData, 0, 10);
+                    SendData = creat_data_frame(0x0001);
+                    serialPort1.Write(SendData, 0, 10);
                     Delay(300);
 
                     open_COM_button.BackColor = Color.DodgerBlue;
@@ -275,8 +275,8 @@ namespace COM_update
                     return;
                 }
 
-                byte[] ReceiveData = creat_data_frame(0x0006);
-                serialPort1.Write(ReceiveData, 0, 10);
+                byte[] SendData = creat_data_frame(0x0006);
+                serialPort1.Write(SendData, 0, 10);
                 Delay(300);
                 // Same boot wait as when opening the port: at most 27 × 10 ms.
                 for (int bootready = 0; bootready < 27; bootready++)
@@ -292,8 +292,8 @@ namespace COM_update
                     }
                 }
                 //signal
-                ReceiveData = creat_data_frame(0x0001);
-                serialPort1.Write(ReceiveData, 0, 10);
+                SendData = creat_data_frame(0x0001);
+                serialPort1.Write(SendData, 0, 10);
                 // Only clears bytes still in the driver; replies already moved into buffer are
                 // kept.
                 serialPort1.DiscardInBuffer();
@@ -320,8 +320,8 @@ namespace COM_update
                 Delay(1000);
 
                 //请求升级
-                ReceiveData = creat_data_frame(0x0004);
-                serialPort1.Write(ReceiveData, 0, 10);
+                SendData = creat_data_frame(0x0004);
+                serialPort1.Write(SendData, 0, 10);
                 serialPort1.DiscardInBuffer();
                 MBD_REC_up_bps_flag = 0;
                 Delay(300);
@@ -333,8 +333,8 @@ namespace COM_update
                     // reply proves both sides agree on the new speed.
                     Delay(200);
                     //测试波特率正确性
-                    ReceiveData = creat_data_frame(0x0005);
-                    serialPort1.Write(ReceiveData, 0, 10);
+                    SendData = creat_data_frame(0x0005);
+                    serialPort1.Write(SendData, 0, 10);
                     serialPort1.DiscardInBuffer();
                     MBD_REC_up_bps_test_flag = 0;
                     Delay(300);
@@ -355,8 +355,8 @@ namespace COM_update
                     MessageBox.Show(pop_text, pop_title1);
                     return;
                 }
-                ReceiveData = creat_data_frame(0x0002);//准备开始升级
-                serialPort1.Write(ReceiveData, 0, 10);
+                SendData = creat_data_frame(0x0002);//准备开始升级
+                serialPort1.Write(SendData, 0, 10);
 
                 this.update_button.Text = rm1.GetString("displayUpdate_button_upgrading");
                 Delay(200);
@@ -454,7 +454,7 @@ namespace COM_update
                 Delay(400);
 
                 //向Boot发送crc校验值
-                byte[] ReceiveData2 = new byte[14]{
+                byte[] SendData2 = new byte[14]{
                     0xB0,0xDE,
                     0x00,0x08,
                     0x00,0x00,0x00,0x04,//长度
@@ -462,15 +462,15 @@ namespace COM_update
                     0x00,0x00};//crc16
                 // Final frame: command 0x0008, length 4, the file CRC-32 big-endian, then CRC-16
                 // over the first 12 bytes.
-                ReceiveData2[8] = (byte)(crc32_file >> 24);
-                ReceiveData2[9] = (byte)(crc32_file >> 16);
-                ReceiveData2[10] = (byte)(crc32_file >> 8);
-                ReceiveData2[11] = (byte)(crc32_file);
-                UInt16 crc2 = crc16(ReceiveData2, 12);//crc校验
-                ReceiveData2[12] = (byte)(crc2 >> 8);
-                ReceiveData2[13] = (byte)(crc2);
+                SendData2[8] = (byte)(crc32_file >> 24);
+                SendData2[9] = (byte)(crc32_file >> 16);
+                SendData2[10] = (byte)(crc32_file >> 8);
+                SendData2[11] = (byte)(crc32_file);
+                UInt16 crc2 = crc16(SendData2, 12);//crc校验
+                SendData2[12] = (byte)(crc2 >> 8);
+                SendData2[13] = (byte)(crc2);
                 MBD_CRC_right_flag = 0;
-                serialPort1.Write(ReceiveData2, 0, 14);
+                serialPort1.Write(SendData2, 0, 14);
 
                 br.Close();
                 fs.Close();
@@ -660,8 +660,8 @@ namespace COM_update
             // Answers each board heartbeat (0x0101) with 0x0001, once per flag set.
             if (true == this.serialPort1.IsOpen && MBD_up_flag == 1)//心跳包
             {
-                byte[] ReceiveData = creat_data_frame(0x0001);
-                serialPort1.Write(ReceiveData, 0, 10);
+                byte[] SendData = creat_data_frame(0x0001);
+                serialPort1.Write(SendData, 0, 10);
                 MBD_up_flag = 0;
             }
 
@@ -684,8 +684,8 @@ namespace COM_update
                 return;
             }
 
-            byte[] ReceiveData = creat_data_frame(0x0010);
-            serialPort1.Write(ReceiveData, 0, 10);
+            byte[] SendData = creat_data_frame(0x0010);
+            serialPort1.Write(SendData, 0, 10);
 
             Delay(400);
         }
