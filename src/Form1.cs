@@ -197,14 +197,6 @@ namespace COM_update
                 // the upgrade starts.
                 filename = dialog.FileName;
                 this.Fw_path_text.Text = filename;
-
-                FileInfo fileInfo = null;
-                fileInfo = new FileInfo(filename);
-                if (fileInfo != null && fileInfo.Exists)
-                {
-                    System.Convert.ToString(fileInfo.Length);
-                }
-
             }
         }
 
@@ -246,7 +238,6 @@ namespace COM_update
                 fileInfo = new FileInfo(filename);
                 if (fileInfo != null && fileInfo.Exists)
                 {
-                    System.Convert.ToString(fileInfo.Length);
                     //读取文件
                     progressBar1.Value = 0;
                     progressBar1.Minimum = 0;
