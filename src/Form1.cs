@@ -866,7 +866,7 @@ namespace COM_update
                         crc = (ushort)(crc << 1);
                     }
                 }
-                crc = (ushort)((ushort)crc & 0xffff);
+                crc = (ushort)(crc & 0xffff);
             }
             return crc;
         }
